@@ -592,6 +592,7 @@ public class GameController : MonoBehaviour
     //Save On Back Button
     public void CallSaveRecentWatchOnBack()
     {
+        dblPlayedTimeBack = UMP_Live.Time;
         if (GameObject.Find("MoviePanel"))
         {
             SaveRecenltWatch("MOVIES", currentAvailableChannel.stream_id, dblPlayedTimeBack);

@@ -35,28 +35,28 @@ public class ManageUser : MonoBehaviour, IPointerClickHandler, IPointerEnterHand
                 if (GameController.Instance.APIhandlerInstance.logininfo.user_info.auth == 0)
                 {
                     GameController.Instance.UIControllerInstance.ProgressBar.SetActive(false);
-                    MaterialUI.ToastManager.Show(GetComponent<Language>().LoginInvalidUserPassPopup, 2f, Color.white, Color.black, 36); //Invalid Username or Password
+                    MaterialUI.ToastManager.Show(GameController.Instance.GetComponent<Language>().LoginInvalidUserPassPopup, 2f, Color.white, Color.black, 36); //Invalid Username or Password
                     yield return www.error;
                 }
 
                 else if (GameController.Instance.APIhandlerInstance.logininfo.user_info.status == "Expired")
                 {
                     GameController.Instance.UIControllerInstance.ProgressBar.SetActive(false);
-                    MaterialUI.ToastManager.Show(GetComponent<Language>().LoginAccountStatusExpiredPopup, 2f, Color.white, Color.black, 36); //Your account has been suspended
+                    MaterialUI.ToastManager.Show(GameController.Instance.GetComponent<Language>().LoginAccountStatusExpiredPopup, 2f, Color.white, Color.black, 36); //Your account has been suspended
                     yield return www.error;
                 }
 
                 else if (GameController.Instance.APIhandlerInstance.logininfo.user_info.status == "Disabled")
                 {
                     GameController.Instance.UIControllerInstance.ProgressBar.SetActive(false);
-                    MaterialUI.ToastManager.Show(GetComponent<Language>().LoginAccountStatusDisablePopup, 2f, Color.white, Color.black, 36); //Your account is disabled
+                    MaterialUI.ToastManager.Show(GameController.Instance.GetComponent<Language>().LoginAccountStatusDisablePopup, 2f, Color.white, Color.black, 36); //Your account is disabled
                     yield return www.error;
                 }
 
                 else if (GameController.Instance.APIhandlerInstance.logininfo.user_info.status != "Active")
                 {
                     GameController.Instance.UIControllerInstance.ProgressBar.SetActive(false);
-                    MaterialUI.ToastManager.Show(GetComponent<APIhandler>().logininfo.user_info.message, 2f, Color.white, Color.black, 36);
+                    MaterialUI.ToastManager.Show(GameController.Instance.APIhandlerInstance.logininfo.user_info.message, 2f, Color.white, Color.black, 36);
                     yield return www.error;
                 }
 
@@ -66,7 +66,7 @@ public class ManageUser : MonoBehaviour, IPointerClickHandler, IPointerEnterHand
                     {
                         PlayerPrefs.SetString("ChannelAutoUpdate", DateTime.Now.AddDays(-1).ToString());
                     }
-                    GameController.Instance.GetChannels(userdata.user_info.username + userdata.server_info.url, CreateURL(), false);
+                    GameController.Instance.GetChannels(userdata.user_info.username + userdata.server_info.url, CreateURL(), PlayerPrefs.GetInt("PlayerChannelAutoUpdate") == 0 && DateTime.Parse(PlayerPrefs.GetString("ChannelAutoUpdate")) < DateTime.Now.AddDays(-1));
                 }
             }
             else
