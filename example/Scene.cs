@@ -75,8 +75,8 @@ public static class Scene
     /// <summary>One command, then one frame.</summary>
     public static void Run(string line)
     {
-        line = line.Trim();
-        if (line.Length == 0 || line.StartsWith("#"))
+        line = line.TrimStart();
+        if (line.Trim().Length == 0 || line.StartsWith("#"))
         {
             return;
         }

@@ -86,7 +86,7 @@ namespace UnityEngine
             o.destroyed = true;
         }
 
-        private static void Remove(GameObject g)
+        internal static void Remove(GameObject g)
         {
             g.transform.children.ForEach(child => Remove(child.gameObject));
             g.components.ForEach(c => c.destroyed = true);
@@ -345,9 +345,8 @@ namespace UnityEngine
         {
             foreach (GameObject g in objects.ToList())
             {
-                g.destroyed = true;
+                Object.Remove(g);
             }
-            objects.Clear();
             Application.isPlaying = true;
         }
 

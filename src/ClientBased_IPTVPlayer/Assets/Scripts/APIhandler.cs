@@ -25,6 +25,7 @@ public class APIhandler : MonoBehaviour
 
     public void GetUserChannels(string username, string password, string url)
     {
+        GameController.Instance.UIControllerInstance.ProgressBar.SetActive(true);
         StartCoroutine(DownloadChannels(url, url + "/" + loginApi + "username=" + username + "&password=" + password + "&action="));
     }
 
