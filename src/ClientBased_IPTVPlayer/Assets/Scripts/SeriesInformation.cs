@@ -16,13 +16,13 @@ public class SeriesInformation : MonoBehaviour
     private void OnSeriesInfo()
     {
         GameController game = GameController.Instance;
-        if (game.blnShowSeriesnfo)
+        if (game.blnShowSeriesnfo && game.Default_availableEpisode.Count > 0)
         {
             game.EpisodeIndex = 0;
             game.currentEpisodes = game.Default_availableEpisode[0];
             game.CheckRecentWatch("EPISODE");
         }
-        else
+        else if (!game.blnShowSeriesnfo)
         {
             SeriesName_Text.text = game.currentAvailableChannel_Stream.name;
             SeriesPlot_Text.text = game.currentAvailableChannel_Stream.plot;
