@@ -15,14 +15,13 @@ namespace MaterialUI
 
     public class ImageData
     {
-        public MaterialIconEnum icon;
     }
 
     public static class MaterialIconHelper
     {
         public static ImageData GetIcon(MaterialIconEnum icon)
         {
-            return new ImageData { icon = icon };
+            return new ImageData();
         }
     }
 

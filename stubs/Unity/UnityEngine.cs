@@ -294,15 +294,11 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
-    {
-    }
-
     public class Coroutine
     {
     }
 
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool awoken;
         internal bool started;
@@ -585,11 +581,6 @@ namespace UnityEngine
         {
             return JsonSerializer.Deserialize<T>(json, Options);
         }
-
-        public static string ToJson(object obj)
-        {
-            return JsonSerializer.Serialize(obj, obj.GetType(), Options);
-        }
     }
 
     public class WaitForSeconds
@@ -841,8 +832,7 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left,
-            Right,
-            Middle
+            Right
         }
 
         public InputButton button;
