@@ -48,6 +48,15 @@ public class AccountTests
     }
 
     [Fact]
+    public void PasswordWithSymbolsSignsUpAndDownloads()
+    {
+        using Player p = new Player();
+        p.Start();
+        Assert.Contains("[toast] User Added Successfully", p.SignUp("frank", "me & you+1#"));
+        Assert.Contains("[toast] Live TV, Movies and Series updated successfully", p.Pick("Frank"));
+    }
+
+    [Fact]
     public void NextStartOpensTheSavedUsers()
     {
         using Player p = new Player();

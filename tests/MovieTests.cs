@@ -46,6 +46,7 @@ public class MovieTests
     public void BackKeepsTheMoviePositionAndTheNextPlayAsksResumeOrBegin()
     {
         using Player p = WithMovieChosen();
+        System.IO.File.Delete(p.DataPath + "/FAVDATABASE.bin");
         p.Run("GameController.CheckRecentWatch MOVIES", "GameController.ForwardBackwardPlayerPosition true", "key Escape", "GameController.CallSaveRecentWatchOnBack");
         Assert.Contains("[dialog] Big Film: Do you want to resume? [RESUME/BEGIN]", p.Run("GameController.CheckRecentWatch MOVIES"));
         Assert.Contains("[player] " + p.Url + "/movie/alice/secret/7.mkv at 30000 playing", p.Run("yes"));

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // The series grid, posters, series information and episodes.
@@ -33,6 +34,9 @@ public class SeriesTests
         Assert.Equal("spriteDefault", p.Show("SeriesRow0.avatar3"));
         Assert.Equal("texture 2x3", p.Show("SeriesRow0.avatar1"));
         Assert.Equal(4, Directory.GetFiles(p.DataPath, "*.png").Length);
+        Sprite poster = GameObject.Find("SeriesRow0").GetComponent<IPTVSeriesItems>().avatar1.sprite;
+        p.Run("SeriesPanel.SetActive false", "SeriesPanel.SetActive true");
+        Assert.True(poster == null && poster.texture == null);
         p.Run("GameController.OnMenuUpdateChannelsClick", "yes");
         Assert.Empty(Directory.GetFiles(p.DataPath, "*.png"));
         p.Run("SeriesPanel.SetActive false", "SeriesPanel.SetActive true");

@@ -20,13 +20,13 @@ public class APIhandler : MonoBehaviour
 
     public void Login_Method(string username, string password, string link, string nickname)
     {
-        StartCoroutine(Login(link + "/" + loginApi + "username=" + username + "&password=" + password, nickname));
+        StartCoroutine(Login(link + "/" + loginApi + "username=" + Uri.EscapeDataString(username) + "&password=" + Uri.EscapeDataString(password), nickname));
     }
 
     public void GetUserChannels(string username, string password, string url)
     {
         GameController.Instance.UIControllerInstance.ProgressBar.SetActive(true);
-        StartCoroutine(DownloadChannels(url, url + "/" + loginApi + "username=" + username + "&password=" + password + "&action="));
+        StartCoroutine(DownloadChannels(url, url + "/" + loginApi + "username=" + Uri.EscapeDataString(username) + "&password=" + Uri.EscapeDataString(password) + "&action="));
     }
 
     public void InstallEPG()
@@ -124,7 +124,7 @@ public class APIhandler : MonoBehaviour
     IEnumerator DownloadEPG()
     {
         USERDATA user = GameController.Instance.CurrentUserData;
-        using (WWW www = new WWW(ServerUrl() + "/xmltv.php?username=" + user.user_info.username + "&password=" + user.user_info.password))
+        using (WWW www = new WWW(ServerUrl() + "/xmltv.php?username=" + Uri.EscapeDataString(user.user_info.username) + "&password=" + Uri.EscapeDataString(user.user_info.password)))
         {
             yield return www;
             if (Failed(www))
@@ -143,7 +143,7 @@ public class APIhandler : MonoBehaviour
     IEnumerator DownloadSeriesInfo(string seriesId)
     {
         USERDATA user = GameController.Instance.CurrentUserData;
-        using (WWW www = new WWW(ServerUrl() + "/" + loginApi + "username=" + user.user_info.username + "&password=" + user.user_info.password + "&action=get_series_info&series_id=" + seriesId))
+        using (WWW www = new WWW(ServerUrl() + "/" + loginApi + "username=" + Uri.EscapeDataString(user.user_info.username) + "&password=" + Uri.EscapeDataString(user.user_info.password) + "&action=get_series_info&series_id=" + seriesId))
         {
             yield return www;
             if (Failed(www))

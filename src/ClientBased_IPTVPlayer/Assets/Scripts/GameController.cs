@@ -616,6 +616,7 @@ public class GameController : MonoBehaviour
             //Get User Fav Info
             Dictionary<string, FAVDATA> dictDATA = new Dictionary<string, FAVDATA>();
             dictDATA = DataHandler.GetFavInfo();
+            dictDATA.TryAdd(CurrentUserData.user_info.username + CurrentUserData.server_info.url, CurrentFavData);
             //check If episode
             if (type == "EPISODE")
             {
@@ -660,7 +661,7 @@ public class GameController : MonoBehaviour
     public void CheckRecentWatch(string type)
     {
         //Get User Fav Info
-        CurrentFavData = DataHandler.GetFavData(CurrentUserData.user_info.username + CurrentUserData.server_info.url);
+        CurrentFavData = DataHandler.GetFavData(CurrentUserData.user_info.username + CurrentUserData.server_info.url) ?? new FAVDATA();
         if (type == "MOVIES")
         {
             recMovVal = Instance.CurrentFavData.RecentWatchMovies.Find(o => o.MovieStreamid == Instance.currentAvailableChannel.stream_id);

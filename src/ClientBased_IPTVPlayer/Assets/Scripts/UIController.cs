@@ -59,7 +59,7 @@ public class UIController : MonoBehaviour
         GameController game = GameController.Instance;
         USERDATA user = game.CurrentUserData;
         PlayToFullScreenToggle(true);
-        game.UMP_Live.Path = user.server_info.server_protocol + "://" + user.server_info.url + ":" + user.server_info.port + "/" + type + "/" + user.user_info.username + "/" + user.user_info.password + "/" + streamId + "." + extension;
+        game.UMP_Live.Path = user.server_info.server_protocol + "://" + user.server_info.url + ":" + user.server_info.port + "/" + type + "/" + Uri.EscapeDataString(user.user_info.username) + "/" + Uri.EscapeDataString(user.user_info.password) + "/" + streamId + "." + extension;
         game.UMP_Live.Time = (long)game.dblPlayedTime;
         game.UMP_Live.Play();
     }

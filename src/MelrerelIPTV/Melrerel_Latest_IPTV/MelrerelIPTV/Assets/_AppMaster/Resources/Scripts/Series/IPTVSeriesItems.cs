@@ -32,12 +32,19 @@ public class IPTVSeriesItems : InfinityBaseItem
     #endregion
 
     private int total = 0;
+    private List<Sprite> posters = new List<Sprite>();
 
     public override void Reload(InfinityScrollView _infinity, int _index)
     {
         base.Reload(_infinity, _index);
 
         StopAllCoroutines();
+        foreach (Sprite poster in posters)
+        {
+            Destroy(poster.texture);
+            Destroy(poster);
+        }
+        posters.Clear();
 
         total = SingletonMono<IPTVInfinitySeries>.Instance.GetTotalItem();
 
@@ -124,9 +131,11 @@ public class IPTVSeriesItems : InfinityBaseItem
 
             if (!string.IsNullOrEmpty(www.text))
             {
-                movieimg.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+                Texture2D texture = www.texture;
+                movieimg.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
+                posters.Add(movieimg.sprite);
                 movieimg.gameObject.SetActive(true);
-                StartCoroutine(SaveImageInResources(www.texture, url));
+                StartCoroutine(SaveImageInResources(texture, url));
                 yield return new WaitForSeconds(0.0f);
             }
             www.Dispose();
@@ -145,6 +154,7 @@ public class IPTVSeriesItems : InfinityBaseItem
             texture.LoadImage(bytes);
             texture.Apply();
             movieimg.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
+            posters.Add(movieimg.sprite);
             movieimg.gameObject.SetActive(true);
         }
 
