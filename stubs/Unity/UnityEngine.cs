@@ -594,10 +594,6 @@ namespace UnityEngine
     {
     }
 
-    public class WWWForm
-    {
-    }
-
     /// <summary>A real HTTP GET, done when it is made.</summary>
     public class WWW : IDisposable
     {

@@ -22,8 +22,6 @@ public class ManageUser : MonoBehaviour, IPointerClickHandler, IPointerEnterHand
 
     IEnumerator Login()
     {
-        WWWForm form = new WWWForm();
-
         string CreateUrl = userdata.server_info.server_protocol + "://" + userdata.server_info.url + ":" + userdata.server_info.port + "/" + GameController.Instance.APIhandlerInstance.loginApi + "username=" + Uri.EscapeDataString(userdata.user_info.username) + "&password=" + Uri.EscapeDataString(userdata.user_info.password);
 
         using (WWW www = new WWW(CreateUrl))
