@@ -137,7 +137,7 @@ public class GameController : MonoBehaviour
 
     public event GameHandler LoginSuccessful;
     public event GameHandler MovieInfoGetSuccesFully;
-    public event GameHandler SeiesInfoGetSuccessFully;
+    public event GameHandler SeriesInfoGetSuccessFully;
 
     [HideInInspector]
     public string CatchupCatName;
@@ -459,9 +459,9 @@ public class GameController : MonoBehaviour
     }
     public void Call_SeriesInfoGetSuccesFully()
     {
-        if (SeiesInfoGetSuccessFully != null)
+        if (SeriesInfoGetSuccessFully != null)
         {
-            SeiesInfoGetSuccessFully.Invoke();
+            SeriesInfoGetSuccessFully.Invoke();
         }
     }
 
@@ -595,11 +595,11 @@ public class GameController : MonoBehaviour
         dblPlayedTimeBack = UMP_Live.Time;
         if (GameObject.Find("MoviePanel"))
         {
-            SaveRecenltWatch("MOVIES", currentAvailableChannel.stream_id, dblPlayedTimeBack);
+            SaveRecentWatch("MOVIES", currentAvailableChannel.stream_id, dblPlayedTimeBack);
         }
         else
         {
-            SaveRecenltWatch("EPISODE", int.Parse(currentEpisodes.id), dblPlayedTimeBack);
+            SaveRecentWatch("EPISODE", int.Parse(currentEpisodes.id), dblPlayedTimeBack);
         }
 
     }
@@ -609,9 +609,9 @@ public class GameController : MonoBehaviour
     /// EPISODE=Episode
     /// </summary>
     /// <param name="type"></param>
-    public void SaveRecenltWatch(string type, int StreamID, float playeTime)
+    public void SaveRecentWatch(string type, int StreamID, float playedTime)
     {
-        if (playeTime > 0f)
+        if (playedTime > 0f)
         {
             //Get User Fav Info
             Dictionary<string, FAVDATA> dictDATA = new Dictionary<string, FAVDATA>();
@@ -624,13 +624,13 @@ public class GameController : MonoBehaviour
                 RecentWatchEpisode val = dictDATA[CurrentUserData.user_info.username + CurrentUserData.server_info.url].RecentWatchEpisode.Find(o => o.SeriesStreamid == StreamID);
                 if (val != null)
                 {
-                    val.Seriestime = playeTime;
+                    val.Seriestime = playedTime;
                 }
                 else
                 {
                     RecentWatchEpisode RWE = new RecentWatchEpisode();
                     RWE.SeriesStreamid = StreamID;
-                    RWE.Seriestime = playeTime;
+                    RWE.Seriestime = playedTime;
                     CurrentFavData.RecentWatchEpisode.Add(RWE);
                     dictDATA[CurrentUserData.user_info.username + CurrentUserData.server_info.url] = CurrentFavData;
                 }
@@ -640,13 +640,13 @@ public class GameController : MonoBehaviour
                 RecentWatchMovies val = dictDATA[CurrentUserData.user_info.username + CurrentUserData.server_info.url].RecentWatchMovies.Find(o => o.MovieStreamid == StreamID);
                 if (dictDATA[CurrentUserData.user_info.username + CurrentUserData.server_info.url].RecentWatchMovies.Find(o => o.MovieStreamid == StreamID) != null)
                 {
-                    val.Movietime = playeTime;
+                    val.Movietime = playedTime;
                 }
                 else
                 {
                     RecentWatchMovies RWM = new RecentWatchMovies();
                     RWM.MovieStreamid = StreamID;
-                    RWM.Movietime = playeTime;
+                    RWM.Movietime = playedTime;
                     CurrentFavData.RecentWatchMovies.Add(RWM);
                     dictDATA[CurrentUserData.user_info.username + CurrentUserData.server_info.url] = CurrentFavData;
 
@@ -668,7 +668,7 @@ public class GameController : MonoBehaviour
             if (recMovVal != null)
             {
                 RecentWatchPopup = Instance.currentAvailableChannel.name;
-                OnMovieSriesPlayeResumeClick();
+                OnMovieSeriesPlayResumeClick();
             }
             else
             {
@@ -682,7 +682,7 @@ public class GameController : MonoBehaviour
             if (recEpVal != null)
             {
                 RecentWatchPopup = Instance.currentEpisodes.title;
-                OnMovieSriesPlayeResumeClick();
+                OnMovieSeriesPlayResumeClick();
             }
             else
             {
@@ -754,7 +754,7 @@ public class GameController : MonoBehaviour
         DialogManager.ShowAlert(GetComponent<Language>().EpgPopup, () => this.APIhandlerInstance.InstallEPG(), GetComponent<Language>().Yes, GetComponent<Language>().EpgPopupHeader, MaterialIconHelper.GetIcon(MaterialIconEnum.QUESTION_ANSWER), null, GetComponent<Language>().No);
     }
 
-    public void OnMovieSriesPlayeResumeClick()
+    public void OnMovieSeriesPlayResumeClick()
     {
         DialogManager.ShowAlert(GetComponent<Language>().RecentWatchPopupHeading, () => this.SetRecentWatchTime(1), GetComponent<Language>().RecentWatchPopupResume, RecentWatchPopup, MaterialIconHelper.GetIcon(MaterialIconEnum.MOVIE), () => this.SetRecentWatchTime(0), GetComponent<Language>().RecentWatchPopupStart);
     }

@@ -10,7 +10,7 @@ public class SeriesInformation : MonoBehaviour
 
     void Start()
     {
-        GameController.Instance.SeiesInfoGetSuccessFully += OnSeriesInfo;
+        GameController.Instance.SeriesInfoGetSuccessFully += OnSeriesInfo;
     }
 
     private void OnSeriesInfo()
