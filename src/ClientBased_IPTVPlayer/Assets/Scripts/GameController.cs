@@ -349,8 +349,7 @@ public class GameController : MonoBehaviour
 
     public void Delete()
     {
-        Dictionary<string, USERDATA> dictmp = new Dictionary<string, USERDATA>();
-        dictmp = DataHandler.GetUsersdata();
+        Dictionary<string, USERDATA> dictmp = DataHandler.GetUsersdata();
         dictmp.Remove(currentDeleteUser);
         DataHandler.SaveUsersdata(dictmp);
         if (dictmp.Count > 0)
@@ -614,8 +613,7 @@ public class GameController : MonoBehaviour
         if (playedTime > 0f)
         {
             //Get User Fav Info
-            Dictionary<string, FAVDATA> dictDATA = new Dictionary<string, FAVDATA>();
-            dictDATA = DataHandler.GetFavInfo();
+            Dictionary<string, FAVDATA> dictDATA = DataHandler.GetFavInfo();
             dictDATA.TryAdd(CurrentUserData.user_info.username + CurrentUserData.server_info.url, CurrentFavData);
             //check If episode
             if (type == "EPISODE")
@@ -638,7 +636,7 @@ public class GameController : MonoBehaviour
             else if (type == "MOVIES")
             {
                 RecentWatchMovies val = dictDATA[CurrentUserData.user_info.username + CurrentUserData.server_info.url].RecentWatchMovies.Find(o => o.MovieStreamid == StreamID);
-                if (dictDATA[CurrentUserData.user_info.username + CurrentUserData.server_info.url].RecentWatchMovies.Find(o => o.MovieStreamid == StreamID) != null)
+                if (val != null)
                 {
                     val.Movietime = playedTime;
                 }
