@@ -124,7 +124,7 @@ public class IPTVSeriesItems : InfinityBaseItem
     IEnumerator GetSprite_MoviePoster(string url, Image movieimg)
     {
         movieimg.sprite = spriteDefault;
-        if (!GetImagesFromResources(url))
+        if (!IsImageCached(url))
         {
             WWW www = new WWW(url);
             yield return www;
@@ -135,7 +135,7 @@ public class IPTVSeriesItems : InfinityBaseItem
                 movieimg.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
                 posters.Add(movieimg.sprite);
                 movieimg.gameObject.SetActive(true);
-                StartCoroutine(SaveImageInResources(texture, url));
+                StartCoroutine(SaveImageInCache(texture, url));
                 yield return new WaitForSeconds(0.0f);
             }
             www.Dispose();
@@ -143,13 +143,13 @@ public class IPTVSeriesItems : InfinityBaseItem
         }
         else
         {
-            string x = url.Replace("/", "");
-            x = x.Replace(".", "");
-            x = x.Replace(":", "");
-            x = x.Replace("=", "");
-            x = x.Replace("?", "");
-            x += ".png";
-            byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/" + x);
+            string fileName = url.Replace("/", "");
+            fileName = fileName.Replace(".", "");
+            fileName = fileName.Replace(":", "");
+            fileName = fileName.Replace("=", "");
+            fileName = fileName.Replace("?", "");
+            fileName += ".png";
+            byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/" + fileName);
             Texture2D texture = new Texture2D(50, 50);
             texture.LoadImage(bytes);
             texture.Apply();
@@ -160,7 +160,7 @@ public class IPTVSeriesItems : InfinityBaseItem
 
 
     }
-    bool GetImagesFromResources(string fileName)
+    bool IsImageCached(string fileName)
     {
         string FileLocation = ResolvePath(fileName);
 
@@ -170,7 +170,7 @@ public class IPTVSeriesItems : InfinityBaseItem
         }
         return true;
     }
-    IEnumerator SaveImageInResources(Texture2D tex, string fileName)
+    IEnumerator SaveImageInCache(Texture2D tex, string fileName)
     {
         byte[] bytes = tex.EncodeToPNG();
 
@@ -186,7 +186,7 @@ public class IPTVSeriesItems : InfinityBaseItem
         }
 
     }
-    #region Code For Chaching 
+    #region Code For Caching 
 
     private string ResolvePath(string fileName)
     {
