@@ -12,18 +12,18 @@ public class OnMouseHandler : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        transform.localScale = Vector3.one * 1;
+        transform.localScale = Vector3.one;
         MouseHoverPanel.SetActive(false);
     }
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        transform.localScale = Vector3.one * 1;
+        transform.localScale = Vector3.one;
         MouseHoverPanel.SetActive(false);
     }
     public void OnPointerUp(PointerEventData eventData)
     {
-        transform.localScale = Vector3.one * 1;
+        transform.localScale = Vector3.one;
         MouseHoverPanel.SetActive(false);
     }
 }

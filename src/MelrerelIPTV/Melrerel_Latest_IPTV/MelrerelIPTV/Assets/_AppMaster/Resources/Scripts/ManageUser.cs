@@ -108,15 +108,15 @@ public class ManageUser : MonoBehaviour, IPointerClickHandler, IPointerEnterHand
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        transform.localScale = Vector3.one * 1f;
+        transform.localScale = Vector3.one;
     }
     public void OnPointerDown(PointerEventData eventData)
     {
-        transform.localScale = Vector3.one * 1f;
+        transform.localScale = Vector3.one;
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        transform.localScale = Vector3.one * 1f;
+        transform.localScale = Vector3.one;
     }
 }
